@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Linq;
 using Microsoft.Extensions.Logging;
-using SOLRENEX.AnalysisOperations.Utilities.SelfTests;
 
 namespace Pegasus.Common.Utilities.SelfTests
 {

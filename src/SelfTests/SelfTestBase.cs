@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using SOLRENEX.Log;
 
 namespace Pegasus.Common.Utilities.SelfTests
 {

@@ -22,9 +22,9 @@ namespace Pegasus.Common.Utilities
 
         #region Methods
 
-        public void CheckAndTryFixingAsync()
+        public Task CheckAndTryFixingAsync()
         {
-            Task.Factory.StartNew(() =>
+            return Task.Factory.StartNew(() =>
             {
                 ServicesChecker.Inspect();
                 if (ServicesChecker.IsComplete && !ServicesChecker.IsPassed)
