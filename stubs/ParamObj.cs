@@ -30,15 +30,6 @@ namespace ParamObj
                     Type.GetType(element.GetAttribute("Type"), true), CultureInfo.InvariantCulture);
         }
 
-        public static ParamObject Parse(string xml)
-        {
-            var document = new XmlDocument { XmlResolver = null };
-            document.LoadXml(xml);
-            var po = new ParamObject();
-            po.LoadObject(document.DocumentElement);
-            return po;
-        }
-
         public override string ToString()
         {
             return new XElement("PARAM", _values.Select(v => new XElement(v.Key,

@@ -30,6 +30,10 @@ namespace Pegasus.Common.Utilities.Tests
         {
             Assert.Equal("hello\n", CommandLineExecutor.Run("echo hello"));
             Assert.Equal("169.254.153.2\n", CommandLineExecutor.Run("printf '127.0.0.1\\n169.254.153.2\\n' | findstr 169.254.153"));
+
+            var moreThanThePipeHolds = Task.Run(() => CommandLineExecutor.Run("seq 100000"));
+            Assert.True(moreThanThePipeHolds.Wait(System.TimeSpan.FromSeconds(30)));
+            Assert.Equal(588895, moreThanThePipeHolds.Result.Length);
         }
 
         [Fact]

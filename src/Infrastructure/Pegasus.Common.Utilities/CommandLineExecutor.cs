@@ -26,8 +26,9 @@ namespace Pegasus.Common.Utilities
                 p.StandardInput.WriteLine(commandLine);
                 p.StandardInput.Flush();
                 p.StandardInput.Close();
+                var output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
-                return p.StandardOutput.ReadToEnd();
+                return output;
             }
             catch (Exception ex)
             {

@@ -119,17 +119,17 @@ namespace Pegasus.Common.Utilities
                 {
                     if (iReportable is UVCollectStatus)
                     {
-                        var str = SerializeToString(iReportable as UVCollectStatus);
+                        var str = iReportable.ToString();
                         dict.Add((int) SerializationKeys.COLLECTSTATUS, str);
                     }
                     else if (iReportable is UVBenchBase)
                     {
-                        var str = SerializeToString(iReportable as ParamObject);
+                        var str = iReportable.ToString();
                         dict.Add((int) SerializationKeys.BENCHPARAMS, str);
                     }
                     else if (iReportable is UVCollect)
                     {
-                        var str = SerializeToString(iReportable as ParamObject);
+                        var str = iReportable.ToString();
                         dict.Add((int) SerializationKeys.COLLECTPARAMS, str);
                     }
                 }
