@@ -91,16 +91,16 @@ namespace Pegasus.Common.Utilities
             var yAxisStr = SerializeToString(yAxis);
             dict.Add((int) SerializationKeys.YAXIS, yAxisStr);
 
-            double[] xdata = null;
-            yAxis.GetData(out xdata);
-            var xDataStr = SerializeToString(xdata);
-            dict.Add((int) SerializationKeys.YDATA, xDataStr);
+            double[] data = null;
+            yAxis.GetData(out data);
+            var yDataStr = SerializeToString(data);
+            dict.Add((int) SerializationKeys.YDATA, yDataStr);
 
             if (!xAxis.ImplicitData)
             {
-                xAxis.GetData(out xdata);
-                var yDataStr = SerializeToString(xdata);
-                dict.Add((int) SerializationKeys.XDATA, yDataStr);
+                xAxis.GetData(out data);
+                var xDataStr = SerializeToString(data);
+                dict.Add((int) SerializationKeys.XDATA, xDataStr);
             }
 
             if (dv.Title != null)

@@ -103,15 +103,15 @@ namespace Pegasus.Common.Utilities.SelfTests
 
                 //If not, try to start it
                 Logger.LogInformation("Try to start MeasureServer service. Service Name: " + MeasureServerServiceName + ".");
-                string xResult = CommandLineExecutor.Run(string.Format(ServiceStartCommand, MeasureServerServiceName));
-                Logger.LogDebug(xResult);
+                string result = CommandLineExecutor.Run(string.Format(ServiceStartCommand, MeasureServerServiceName));
+                Logger.LogDebug(result);
             }
 
             if (!_isDataServerRunning)
             {
                 Logger.LogInformation("Try to start DataServer service. Service Name: " + DataServerServiceName + ".");
-                string xResult = CommandLineExecutor.Run(string.Format(ServiceStartCommand, DataServerServiceName));
-                Logger.LogDebug(xResult);
+                string result = CommandLineExecutor.Run(string.Format(ServiceStartCommand, DataServerServiceName));
+                Logger.LogDebug(result);
             }
 
             if (!_isAnalysisServerRunning)
@@ -119,8 +119,8 @@ namespace Pegasus.Common.Utilities.SelfTests
                 Logger.LogInformation("Try to start AnalysisServer service. Service Name: " +
                                       AnalysisServerServiceName + ".");
 
-                string xResult = CommandLineExecutor.Run(string.Format(ServiceStartCommand, AnalysisServerServiceName));
-                Logger.LogDebug(xResult);
+                string result = CommandLineExecutor.Run(string.Format(ServiceStartCommand, AnalysisServerServiceName));
+                Logger.LogDebug(result);
             }
         }
     }
