@@ -88,9 +88,8 @@ namespace Pegasus.Common.Utilities
             }
 
             var effectivePathlength = status.GetByName("EffectivePathlength");
-            if (effectivePathlength is double)
+            if (effectivePathlength is double len)
             {
-                var len = (double) effectivePathlength;
                 specPath = len;
             }
 
@@ -102,8 +101,7 @@ namespace Pegasus.Common.Utilities
             var uvs = dv as UVSpectrum;
             if (uvs != null)
             {
-                var readomableItems = uvs.SubComponents;
-                foreach (var iReportable in readomableItems)
+                foreach (var iReportable in uvs.SubComponents)
                 {
                     var status = iReportable as UVCollectStatus;
                     if (status != null)

@@ -49,7 +49,7 @@ namespace Pegasus.Common.Utilities
             }
 
             SafeAccessTokenHandle handle;
-            if (!LogonUser(username, domain, password.Decrypt(), (int)logonType, 0, out handle))
+            if (!LogonUser(username, domain, password.Decrypt(), (int)logonType, Logon32ProviderDefault, out handle))
             {
                 throw new Win32Exception(Marshal.GetLastWin32Error());
             }

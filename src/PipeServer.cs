@@ -35,11 +35,7 @@ namespace Pegasus.Common.Utilities
                 {
                     while (!_cancellationTokenSource.IsCancellationRequested)
                     {
-                        string requestString;
-
                         var outPipe = new NamedPipeServerStream(_name, PipeDirection.InOut, _numThreads);
-
-                        var requestProcessor = threadProc;
 
                         outPipe.WaitForConnection();
 
@@ -50,14 +46,14 @@ namespace Pegasus.Common.Utilities
 
                         try
                         {
-                            requestString = "";
+                            string requestString;
                             using (var ss = new StreamString(outPipe))
                             {
                                 requestString = ss.ReadString();
                             }
 
                             Console.WriteLine("Request received. Content " + requestString);
-                            Task.Run(() => requestProcessor(requestString));
+                            Task.Run(() => threadProc(requestString));
                         }
                         // Catch the IOException that is raised if the pipe is broken or disconnected.
                         catch (IOException e)

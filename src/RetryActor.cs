@@ -42,8 +42,7 @@ namespace Pegasus.Common.Utilities
                 {
                     try
                     {
-                        var result = action();
-                        return result;
+                        return action();
                     }
                     catch (Exception ex)
                     {

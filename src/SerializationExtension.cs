@@ -106,16 +106,12 @@ namespace Pegasus.Common.Utilities
             if (dv.Title != null)
                 dict.Add((int) SerializationKeys.TITLE, dv.Title);
 
-            var time = dv.Time;
-            var ticks = time.ToFileTimeUtc();
-            var t = ticks.ToString();
-            dict.Add((int) SerializationKeys.TIME, t);
+            dict.Add((int) SerializationKeys.TIME, dv.Time.ToFileTimeUtc().ToString());
 
             var uvs = dv as UVSpectrum;
             if (uvs != null)
             {
-                var readomableItems = uvs.SubComponents;
-                foreach (var iReportable in readomableItems)
+                foreach (var iReportable in uvs.SubComponents)
                 {
                     if (iReportable is UVCollectStatus)
                     {

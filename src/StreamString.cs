@@ -17,8 +17,7 @@ namespace Pegasus.Common.Utilities
 
         public string ReadString()
         {
-            int len;
-            len = _ioStream.ReadByte() * 256;
+            var len = _ioStream.ReadByte() * 256;
             len += _ioStream.ReadByte();
             var inBuffer = new byte[len];
             _ioStream.Read(inBuffer, 0, len);
@@ -32,7 +31,7 @@ namespace Pegasus.Common.Utilities
             var len = outBuffer.Length;
             if (len > UInt16.MaxValue)
             {
-                len = (int)UInt16.MaxValue;
+                len = UInt16.MaxValue;
             }
             _ioStream.WriteByte((byte)(len / 256));
             _ioStream.WriteByte((byte)(len & 255));
